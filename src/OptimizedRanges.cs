@@ -215,7 +215,8 @@ namespace SpeechMagic.InterActive.Internal
                     return opt;
                 }
 
-                if (range.Start >= fromPos)
+                // A range that starts past toPos leaves the gap ending at toPos.
+                if (range.Start >= fromPos && range.Start <= toPos)
                 {
                     rangeEnd = range.Start;
                 }
