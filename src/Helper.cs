@@ -40,7 +40,10 @@ namespace SpeechMagic.InterActive.Internal
                 return null;
             }
 
-            return key.GetValue(a_name, null);
+            using (key)
+            {
+                return key.GetValue(a_name, null);
+            }
         }
         #endregion
 

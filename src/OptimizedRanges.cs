@@ -169,7 +169,7 @@ namespace SpeechMagic.InterActive.Internal
             // After optimization the borders alternate start and end, so each end is paired with
             // the start seen just before it.
             System.Collections.ArrayList opt = new System.Collections.ArrayList();
-            int rangeStart = -1;
+            int? rangeStart = null;
             foreach (RangeBorder border in sortedBorders.Keys)
             {
                 if (border.StartBorder)
@@ -178,11 +178,11 @@ namespace SpeechMagic.InterActive.Internal
                 }
                 else
                 {
-                    if (rangeStart < 0)
+                    if (rangeStart == null)
                     {
                         throw new ApplicationException("Two adjacent start borders not expected DictArea.BuildSplitAreaRanges");
                     }
-                    AddRange(opt, rangeStart, border.BorderPosition);
+                    AddRange(opt, rangeStart.Value, border.BorderPosition);
                 }
             }
             return (opt);

@@ -3,7 +3,7 @@
  * GetServerList first collects the machine's host name and each of its IP address strings. The
  * private overload then deserializes the file, trying the SmConnectionConfiguration root first and
  * the SmDataSyncConfiguration root second. Each workstation entry's name is treated as a regular
- * expression and tested against every collected identifier. The servers of all matching entries
+ * expression that must match a whole collected identifier. The servers of all matching entries
  * are merged into one array without duplicates. Serialize is a standalone helper that writes any
  * object to a file as XML.
  */
@@ -143,8 +143,8 @@ namespace SpeechMagic.InterActive.Internal
                 {
                     foreach (String id in ids)
                     {
-                        // Match the host name or address against the workstation pattern:
-                        if (System.Text.RegularExpressions.Regex.IsMatch(id, workStation.name))
+                        // Match the whole host name or address against the workstation pattern:
+                        if (System.Text.RegularExpressions.Regex.IsMatch(id, "^(?:" + workStation.name + ")$"))
                         {
                             foreach (SServerData serverData in workStation.serverList)
                             {

@@ -29,6 +29,7 @@ namespace SpeechMagic.InterActive.Internal.Tests
             OptimizedRanges ranges = Ranges(12, 15, 0, 4, 2, 6, 6, 9, 3, 5);
             Assert.Equal("0..9 12..15", Text(ranges));
             Assert.Equal("0..9 12..15", Text(ranges));
+            Assert.Equal("-5..-3 -2..3", Text(Ranges(-5, -3, -2, 3)));
         }
 
         [Fact]
@@ -46,6 +47,7 @@ namespace SpeechMagic.InterActive.Internal.Tests
             Assert.Equal("0..2 4..10", Text(Ranges(2, 4, 12, 15).GetWhiteSpaces(0, 10)));
             Assert.Equal("", Text(Ranges(0, 11).GetWhiteSpaces(1, 10)));
             Assert.Equal("0..10", Text(Ranges().GetWhiteSpaces(0, 10)));
+            Assert.Equal("3..10", Text(Ranges(-2, 3).GetWhiteSpaces(0, 10)));
         }
 
         [Fact]

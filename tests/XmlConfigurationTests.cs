@@ -37,6 +37,7 @@ namespace SpeechMagic.InterActive.Internal.Tests
                 Station(sHost, Server("a", 1), Server("b", 2)),
                 Station("^no-such-host$", Server("c", 3)),
                 Station(".*", Server("a", 1)),
+                Station(Dns.GetHostName().Substring(1), Server("d", 4)),
             };
             string sFile = Path.GetTempFileName();
             try
