@@ -24,7 +24,7 @@ namespace SpeechMagic.InterActive.Internal.Tests
         AppDomain RunInFreshDomain(CrossAppDomainDelegate a_callback)
         {
             AppDomainSetup setup = new AppDomainSetup();
-            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(LoggerTests).Assembly.Location);
             AppDomain domain = AppDomain.CreateDomain("LoggerTest.exe", null, setup);
             domain.SetData("dir", m_sDir);
             domain.DoCallBack(a_callback);
