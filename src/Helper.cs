@@ -261,16 +261,16 @@ namespace SpeechMagic.InterActive.Internal
         {
             // The text between the first and the last double quote is taken, so a "b" c gives b,
             // and x "a" "b" gives a" "b.
-            int ll = str.IndexOf("\"");
-            int rr = str.LastIndexOf("\"");
+            int firstQuote = str.IndexOf("\"");
+            int lastQuote = str.LastIndexOf("\"");
             // Null input throws. With no quote or a single quote the result is empty, and two
             // adjacent quotes also give an empty string because the length is 0.
-            if (ll == -1 || rr == -1 || ll == rr)
+            if (firstQuote == -1 || lastQuote == -1 || firstQuote == lastQuote)
             {
                 return "";
             }
             else {
-                 str = str.Substring(ll + 1, rr - ll - 1);
+                 str = str.Substring(firstQuote + 1, lastQuote - firstQuote - 1);
             }
             return str;
         }
