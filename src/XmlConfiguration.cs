@@ -60,16 +60,13 @@ namespace SpeechMagic.InterActive.Internal
             {
                 return null;
             }
-            object returnObj = null;
             XmlSerializer xmlSerializer = new XmlSerializer(type);
 
             using (FileStream fileStream = new FileStream(path,
                 FileMode.Open, FileAccess.Read))
             {
-                returnObj = xmlSerializer.Deserialize(fileStream);
+                return xmlSerializer.Deserialize(fileStream);
             }
-
-            return returnObj;
         }
         #endregion
 
