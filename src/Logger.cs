@@ -166,7 +166,7 @@ namespace SpeechMagic.InterActive.Internal
             if (a_bIsolated)
             {
                 // Isolated example: a temp path of C:\Temp\ gives C:\Temp\SpeechMagic.
-                sDefaultLogFolder = Path.Combine((System.IO.Path.GetTempPath()), "SpeechMagic");
+                sDefaultLogFolder = Path.Combine(System.IO.Path.GetTempPath(), "SpeechMagic");
             }
             else
             {
@@ -283,8 +283,8 @@ namespace SpeechMagic.InterActive.Internal
                         // Example: C:\Logs\trace.log becomes C:\Logs\Dictate(1234)_trace.log. A
                         // File param without a value attribute throws, and the catch marks setup
                         // as failed.
-                        XmlNodeList myXmlnode = myxmldoc.SelectNodes("log4net/appender/param[@name='File']");
-                        foreach (XmlNode valuenode in myXmlnode)
+                        XmlNodeList fileParamNodes = myxmldoc.SelectNodes("log4net/appender/param[@name='File']");
+                        foreach (XmlNode valuenode in fileParamNodes)
                         {
                             string sTempPath = valuenode.Attributes["value"].Value;
                             string sPath = System.IO.Path.GetDirectoryName(sTempPath);
